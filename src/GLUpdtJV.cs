@@ -13,6 +13,35 @@ namespace MODGLUPDTJV
 {
     public partial class GLUpdtJV : System.Windows.Forms.Form
     {
+        private string mQuery;
+        private int mtranno;
+        private System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.CurrentCulture;
+        // 0 views the voucher; 1 or more lets lines be added and edited.
+        private int AddMode;
+
+        public GLUpdtJV(string mBrancode, string mVochtype, string mVochno, int mAddMode)
+        {
+            InitializeComponent();
+            AddMode = mAddMode;
+            Load += (sender, e) =>
+            {
+                brancode.Text = mBrancode;
+                vochtype.Text = mVochtype;
+                vochno.Text = mVochno;
+                PopDataGridView();
+                RefrTotal();
+            };
+        }
+
+        // Enter in the voucher number opens that voucher in the same window.
+        private void vochno_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+            {
+                PopDataGridView();
+                RefrTotal();
+            }
+        }
 
         // ===============================================================
         // Grid: DataGridView
@@ -378,6 +407,80 @@ namespace MODGLUPDTJV
             // Totals are recalculated after the user removes a line, so the debit and credit sums
             // never include a row that is gone.
             RefrTotal();
+        }
+
+        // Loaded amounts are strings such as "1,234.50" and typed ones are doubles: both convert
+        // at their full value.
+        private void RefrTotal()
+        {
+            double mDrTotal = 0;
+            double mCrTotal = 0;
+            foreach (DataGridViewRow withBlock in DataGridView1.Rows)
+            {
+                mDrTotal = mDrTotal + Conversions.ToDouble(withBlock.Cells["dramount"].Value);
+                mCrTotal = mCrTotal + Conversions.ToDouble(withBlock.Cells["cramount"].Value);
+            }
+            drtotal.Text = mDrTotal.ToString("N2", ci);
+            crtotal.Text = mCrTotal.ToString("N2", ci);
+        }
+
+        // F2 (mNewLine) appends a line; otherwise a click (mEdited false) on a ">" button opens its
+        // list, and a finished edit (mEdited true) of a code fills its description.
+        private void Datagridupdate1(int mRow, bool mNewLine, bool mEdited)
+        {
+            if (mNewLine)
+            {
+                mtranno = mtranno + 1;
+                DataGridView1.Rows.Add(new object[] { Conversions.ToString(mtranno), "", "", "", "", "", "", "", "", "", 0.0, 0.0, "", "", "" });
+                DataGridView1.CurrentCell = DataGridView1.Rows[DataGridView1.Rows.Count - 1].Cells["acctcode"];
+            }
+            else if (mRow >= 0)
+            {
+                var withBlock = DataGridView1.Rows[mRow];
+                string mColumn = DataGridView1.Columns[DataGridView1.CurrentCell.ColumnIndex].Name;
+                if (!mEdited && mColumn == "h_acctcode")
+                    PickList(withBlock, "select acctcode,acctdesc from glaccts where brancode=@brancode order by acctcode", "acctcode", "acctdesc");
+                else if (!mEdited && mColumn == "h_projcode")
+                    PickList(withBlock, "select projcode,projdesc from glprojects where brancode=@brancode order by projcode", "projcode", "projdesc");
+                else if (!mEdited && mColumn == "h_remarks")
+                    PickList(withBlock, "select distinct remarks from gltran where brancode=@brancode order by remarks", "remarks");
+                else if (mEdited && mColumn == "acctcode")
+                    withBlock.Cells["acctdesc"].Value = GetDesc("select acctdesc from glaccts where brancode=@brancode and acctcode=@code", withBlock.Cells["acctcode"].Value);
+                else if (mEdited && mColumn == "projcode")
+                    withBlock.Cells["projdesc"].Value = GetDesc("select projdesc from glprojects where brancode=@brancode and projcode=@code", withBlock.Cells["projcode"].Value);
+            }
+            if (mEdited)
+                RefrTotal();
+        }
+
+        // The description of a code in the form's branch, blank when there is none.
+        private string GetDesc(string mSql, object mCode)
+        {
+            DataTable dt = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mSql, new MySqlParameter("@brancode", Conversion.Val(brancode.Text)), new MySqlParameter("@code", mCode));
+            return dt.Rows.Count == 0 ? "" : Conversions.ToString(dt.Rows[0][0]);
+        }
+
+        // A modal list of the query's rows; the row picked by double-click or Enter fills mColumns
+        // of mRow in the query's column order. Closing the list picks nothing.
+        private void PickList(DataGridViewRow mRow, string mSql, params string[] mColumns)
+        {
+            var withBlock = new Form();
+            var withBlock1 = new DataGridView();
+            withBlock1.Dock = DockStyle.Fill;
+            withBlock1.ReadOnly = true;
+            withBlock1.AllowUserToAddRows = false;
+            withBlock1.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            withBlock1.DataSource = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mSql, new MySqlParameter("@brancode", Conversion.Val(brancode.Text)));
+            withBlock1.CellDoubleClick += (sender, e) => { if (e.RowIndex >= 0) withBlock.DialogResult = DialogResult.OK; };
+            withBlock1.KeyDown += (sender, e) => { if (e.KeyCode == Keys.Enter) { e.Handled = true; withBlock.DialogResult = DialogResult.OK; } };
+            withBlock.Text = "Select";
+            withBlock.Size = new Size(420, 320);
+            withBlock.StartPosition = FormStartPosition.CenterParent;
+            withBlock.Controls.Add(withBlock1);
+            if (withBlock.ShowDialog(this) == DialogResult.OK && withBlock1.CurrentRow != null)
+                for (int i = 0; i < mColumns.Length; i++)
+                    mRow.Cells[mColumns[i]].Value = withBlock1.CurrentRow.Cells[i].Value;
+            withBlock.Dispose();
         }
     }
 }

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using System.Runtime.CompilerServices;
-using System.Security.AccessControl;
 using MySql.Data.MySqlClient;
 
 namespace MODGLUPDTJV
@@ -300,8 +298,6 @@ namespace MODGLUPDTJV
 
         private void PopDataGridView()
         {
-            int i;
-
             // Rows are cleared before SetupGridView, because Columns.Clear in SetupGridView needs
             // the grid to be empty of rows.
             DataGridView1.Rows.Clear();
@@ -319,21 +315,19 @@ namespace MODGLUPDTJV
             mQuery = mQuery + "left join glprojects e on e.brancode=b.brancode and e.projcode=b.projcode) ";
             // brancode goes through Val, so non-numeric text becomes 0 and builds no
             // quote-breaking SQL. vochtype and vochno are quoted with single quotes doubled.
-            mQuery = (mQuery + ("where b.brancode=" + Conversions.ToString(Conversion.Val(brancode.Text)) + " and b.vochtype='" + vochtype.Text.Replace("'", "''") + "' and b.vochno='" + vochno.Text.Replace("'", "''") + "' "));
+            mQuery = mQuery + "where b.brancode=" + Conversions.ToString(Conversion.Val(brancode.Text)) + " and b.vochtype='" + vochtype.Text.Replace("'", "''") + "' and b.vochno='" + vochno.Text.Replace("'", "''") + "' ";
             mQuery = mQuery + "order by b.tranno ";
-            DataTable dt = new DataTable();
-            dt = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mQuery);
+            DataTable dt = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mQuery);
 
             // mtranno is a form field and ends up holding the count of loaded lines, so code that
             // appends lines can continue numbering from it.
             mtranno = 0;
-            int loopTo = dt.Rows.Count - 1;
-            for (i = 0; i <= loopTo; i++)
+            for (int i = 0; i < dt.Rows.Count; i++)
             {
                 // Lines with no account code are skipped entirely and take no number. The null
                 // check inside the row array for acctcode can therefore never take its first
                 // branch.
-                if (!Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["acctcode"])))
+                if (!Information.IsDBNull(dt.Rows[i]["acctcode"]))
                 {
                     // Line numbers are renumbered from 1 in query order instead of being copied
                     // from the stored tranno, so gaps left by deleted lines close up on reload.
@@ -344,7 +338,7 @@ namespace MODGLUPDTJV
                     // h_remarks, dramount, cramount, projcode, h_projcode, projdesc. The empty
                     // strings fill the button columns, so inserting a column in one place without
                     // the other shifts every later value.
-                    string[] row = new string[] { Conversions.ToString(mtranno), Conversions.ToString(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["acctcode"])), " ", RuntimeHelpers.GetObjectValue(dt.Rows[i]["acctcode"]))), "", Conversions.ToString(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["acctdesc"])), " ", RuntimeHelpers.GetObjectValue(dt.Rows[i]["acctdesc"]))), Conversions.ToString(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["refno"])), " ", RuntimeHelpers.GetObjectValue(dt.Rows[i]["refno"]))), "", Conversions.ToString(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["refdate"])), " ", RuntimeHelpers.GetObjectValue(dt.Rows[i]["refdate"]))), "", Conversions.ToString(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["remarks"])), " ", RuntimeHelpers.GetObjectValue(dt.Rows[i]["remarks"]))), "", Strings.Format(RuntimeHelpers.GetObjectValue(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["dramount"])), 0, RuntimeHelpers.GetObjectValue(dt.Rows[i]["dramount"]))), "#,##0.00"), Strings.Format(RuntimeHelpers.GetObjectValue(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["cramount"])), 0, RuntimeHelpers.GetObjectValue(dt.Rows[i]["cramount"]))), "#,##0.00"), Conversions.ToString(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["projcode"])), " ", RuntimeHelpers.GetObjectValue(dt.Rows[i]["projcode"]))), "", Conversions.ToString(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[i]["projdesc"])), " ", RuntimeHelpers.GetObjectValue(dt.Rows[i]["projdesc"]))) };
+                    string[] row = new string[] { Conversions.ToString(mtranno), Conversions.ToString(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["acctcode"]), " ", dt.Rows[i]["acctcode"])), "", Conversions.ToString(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["acctdesc"]), " ", dt.Rows[i]["acctdesc"])), Conversions.ToString(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["refno"]), " ", dt.Rows[i]["refno"])), "", Conversions.ToString(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["refdate"]), " ", dt.Rows[i]["refdate"])), "", Conversions.ToString(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["remarks"]), " ", dt.Rows[i]["remarks"])), "", Strings.Format(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["dramount"]), 0, dt.Rows[i]["dramount"]), "#,##0.00"), Strings.Format(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["cramount"]), 0, dt.Rows[i]["cramount"]), "#,##0.00"), Conversions.ToString(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["projcode"]), " ", dt.Rows[i]["projcode"])), "", Conversions.ToString(Interaction.IIf(Information.IsDBNull(dt.Rows[i]["projdesc"]), " ", dt.Rows[i]["projdesc"])) };
                     DataGridView1.Rows.Add(row);
                 }
             }
@@ -377,18 +371,18 @@ namespace MODGLUPDTJV
             // The handler acts only when AddMode is 1 or higher, so in view mode clicks don't
             // change lines. The last argument is false here, while CellEndEdit passes true, which
             // keeps a plain click apart from a finished edit.
-            if (!((int)AddMode < 1))
+            if (AddMode >= 1)
                 Datagridupdate1(e.RowIndex, false, false);
         }
         private void DataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            if (!((int)AddMode < 1))
+            if (AddMode >= 1)
                 Datagridupdate1(e.RowIndex, false, true);
         }
 
         private void DataGridView1_KeyDown(object sender, KeyEventArgs e)
         {
-            if ((int)AddMode >= 1)
+            if (AddMode >= 1)
             {
                 switch (e.KeyCode)
                 {

@@ -11,7 +11,7 @@ namespace MODGLUPDTJV
         static void Main(string[] args)
         {
             string[] mArgs = new string[4];
-            Array.Copy(args, mArgs, Math.Min(args.Length, 4));
+            Array.Copy(args, mArgs, Math.Min(args.Length, mArgs.Length));
             Application.EnableVisualStyles();
             Application.Run(new GLUpdtJV(mArgs[0] ?? "", mArgs[1] ?? "", mArgs[2] ?? "", (int)Conversion.Val(mArgs[3] ?? "0")));
         }

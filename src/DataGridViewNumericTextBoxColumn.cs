@@ -16,9 +16,9 @@ namespace MODGLUPDTJV
 
         public override object Clone()
         {
-            var withBlock = (DataGridViewNumericTextBoxColumn)base.Clone();
-            withBlock.AllowDecimal = AllowDecimal;
-            return withBlock;
+            var column = (DataGridViewNumericTextBoxColumn)base.Clone();
+            column.AllowDecimal = AllowDecimal;
+            return column;
         }
     }
 
@@ -40,12 +40,12 @@ namespace MODGLUPDTJV
 
         private void EditingControl_KeyPress(object sender, KeyPressEventArgs e)
         {
-            var withBlock = (TextBox)sender;
+            var textBox = (TextBox)sender;
             string mSep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             if (char.IsDigit(e.KeyChar) || char.IsControl(e.KeyChar))
                 return;
             // A separator may replace the selected text, so only the unselected text is checked.
-            if (((DataGridViewNumericTextBoxColumn)OwningColumn).AllowDecimal && e.KeyChar.ToString() == mSep && !withBlock.Text.Remove(withBlock.SelectionStart, withBlock.SelectionLength).Contains(mSep))
+            if (((DataGridViewNumericTextBoxColumn)OwningColumn).AllowDecimal && e.KeyChar.ToString() == mSep && !textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Contains(mSep))
                 return;
             e.Handled = true;
         }

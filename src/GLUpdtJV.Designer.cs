@@ -54,11 +54,11 @@ namespace MODGLUPDTJV
             Label4.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             drtotal.SetBounds(605, 415, 110, 20);
             crtotal.SetBounds(720, 415, 110, 20);
-            foreach (TextBox withBlock in new[] { drtotal, crtotal })
+            foreach (TextBox total in new[] { drtotal, crtotal })
             {
-                withBlock.ReadOnly = true;
-                withBlock.TextAlign = HorizontalAlignment.Right;
-                withBlock.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+                total.ReadOnly = true;
+                total.TextAlign = HorizontalAlignment.Right;
+                total.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             }
 
             ClientSize = new Size(984, 450);

@@ -343,17 +343,17 @@ namespace MODGLUPDTJV
             // Rows were added as preformatted strings, so the debit column is set back to double
             // with "N2" through ci after loading; cells typed in later then format the same way as
             // the loaded ones.
-            var withBlock = DataGridView1.Columns["dramount"];
-            withBlock.ValueType = typeof(double);
-            withBlock.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-            withBlock.DefaultCellStyle.FormatProvider = ci;
-            withBlock.DefaultCellStyle.Format = "N2";
+            var dramountColumn = DataGridView1.Columns["dramount"];
+            dramountColumn.ValueType = typeof(double);
+            dramountColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+            dramountColumn.DefaultCellStyle.FormatProvider = ci;
+            dramountColumn.DefaultCellStyle.Format = "N2";
 
-            var withBlock1 = DataGridView1.Columns["cramount"];
-            withBlock1.ValueType = typeof(double);
-            withBlock1.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-            withBlock1.DefaultCellStyle.FormatProvider = ci;
-            withBlock1.DefaultCellStyle.Format = "N2";
+            var cramountColumn = DataGridView1.Columns["cramount"];
+            cramountColumn.ValueType = typeof(double);
+            cramountColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+            cramountColumn.DefaultCellStyle.FormatProvider = ci;
+            cramountColumn.DefaultCellStyle.Format = "N2";
         }
         /// <summary>
         /// Cancelling the event keeps the grid from showing its default error dialog, for example
@@ -407,10 +407,10 @@ namespace MODGLUPDTJV
         {
             double mDrTotal = 0;
             double mCrTotal = 0;
-            foreach (DataGridViewRow withBlock in DataGridView1.Rows)
+            foreach (DataGridViewRow row in DataGridView1.Rows)
             {
-                mDrTotal = mDrTotal + Conversions.ToDouble(withBlock.Cells["dramount"].Value);
-                mCrTotal = mCrTotal + Conversions.ToDouble(withBlock.Cells["cramount"].Value);
+                mDrTotal = mDrTotal + Conversions.ToDouble(row.Cells["dramount"].Value);
+                mCrTotal = mCrTotal + Conversions.ToDouble(row.Cells["cramount"].Value);
             }
             drtotal.Text = mDrTotal.ToString("N2", ci);
             crtotal.Text = mCrTotal.ToString("N2", ci);
@@ -428,18 +428,18 @@ namespace MODGLUPDTJV
             }
             else if (mRow >= 0)
             {
-                var withBlock = DataGridView1.Rows[mRow];
+                var row = DataGridView1.Rows[mRow];
                 string mColumn = DataGridView1.Columns[DataGridView1.CurrentCell.ColumnIndex].Name;
                 if (!mEdited && mColumn == "h_acctcode")
-                    PickList(withBlock, "select acctcode,acctdesc from glaccts where brancode=@brancode order by acctcode", "acctcode", "acctdesc");
+                    PickList(row, "select acctcode,acctdesc from glaccts where brancode=@brancode order by acctcode", "acctcode", "acctdesc");
                 else if (!mEdited && mColumn == "h_projcode")
-                    PickList(withBlock, "select projcode,projdesc from glprojects where brancode=@brancode order by projcode", "projcode", "projdesc");
+                    PickList(row, "select projcode,projdesc from glprojects where brancode=@brancode order by projcode", "projcode", "projdesc");
                 else if (!mEdited && mColumn == "h_remarks")
-                    PickList(withBlock, "select distinct remarks from gltran where brancode=@brancode order by remarks", "remarks");
+                    PickList(row, "select distinct remarks from gltran where brancode=@brancode order by remarks", "remarks");
                 else if (mEdited && mColumn == "acctcode")
-                    withBlock.Cells["acctdesc"].Value = GetDesc("select acctdesc from glaccts where brancode=@brancode and acctcode=@code", withBlock.Cells["acctcode"].Value);
+                    row.Cells["acctdesc"].Value = GetDesc("select acctdesc from glaccts where brancode=@brancode and acctcode=@code", row.Cells["acctcode"].Value);
                 else if (mEdited && mColumn == "projcode")
-                    withBlock.Cells["projdesc"].Value = GetDesc("select projdesc from glprojects where brancode=@brancode and projcode=@code", withBlock.Cells["projcode"].Value);
+                    row.Cells["projdesc"].Value = GetDesc("select projdesc from glprojects where brancode=@brancode and projcode=@code", row.Cells["projcode"].Value);
             }
             if (mEdited)
                 RefrTotal();
@@ -456,23 +456,23 @@ namespace MODGLUPDTJV
         // of mRow in the query's column order. Closing the list picks nothing.
         private void PickList(DataGridViewRow mRow, string mSql, params string[] mColumns)
         {
-            var withBlock = new Form();
-            var withBlock1 = new DataGridView();
-            withBlock1.Dock = DockStyle.Fill;
-            withBlock1.ReadOnly = true;
-            withBlock1.AllowUserToAddRows = false;
-            withBlock1.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            withBlock1.DataSource = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mSql, new MySqlParameter("@brancode", Conversion.Val(brancode.Text)));
-            withBlock1.CellDoubleClick += (sender, e) => { if (e.RowIndex >= 0) withBlock.DialogResult = DialogResult.OK; };
-            withBlock1.KeyDown += (sender, e) => { if (e.KeyCode == Keys.Enter) { e.Handled = true; withBlock.DialogResult = DialogResult.OK; } };
-            withBlock.Text = "Select";
-            withBlock.Size = new Size(420, 320);
-            withBlock.StartPosition = FormStartPosition.CenterParent;
-            withBlock.Controls.Add(withBlock1);
-            if (withBlock.ShowDialog(this) == DialogResult.OK && withBlock1.CurrentRow != null)
+            var listForm = new Form();
+            var listGrid = new DataGridView();
+            listGrid.Dock = DockStyle.Fill;
+            listGrid.ReadOnly = true;
+            listGrid.AllowUserToAddRows = false;
+            listGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            listGrid.DataSource = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mSql, new MySqlParameter("@brancode", Conversion.Val(brancode.Text)));
+            listGrid.CellDoubleClick += (sender, e) => { if (e.RowIndex >= 0) listForm.DialogResult = DialogResult.OK; };
+            listGrid.KeyDown += (sender, e) => { if (e.KeyCode == Keys.Enter) { e.Handled = true; listForm.DialogResult = DialogResult.OK; } };
+            listForm.Text = "Select";
+            listForm.Size = new Size(420, 320);
+            listForm.StartPosition = FormStartPosition.CenterParent;
+            listForm.Controls.Add(listGrid);
+            if (listForm.ShowDialog(this) == DialogResult.OK && listGrid.CurrentRow != null)
                 for (int i = 0; i < mColumns.Length; i++)
-                    mRow.Cells[mColumns[i]].Value = withBlock1.CurrentRow.Cells[i].Value;
-            withBlock.Dispose();
+                    mRow.Cells[mColumns[i]].Value = listGrid.CurrentRow.Cells[i].Value;
+            listForm.Dispose();
         }
     }
 }
